@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CardName : MonoBehaviour
+{
+    public string cardName;
+    public GameObject cardSprite;
+}
