@@ -473,3 +473,17 @@ public class Affix
     public string targetEnemy;
     public string targetEffect;
 }
+
+public enum AffixType
+{
+    BaseDamageBoost,
+    DamageVsEffect,
+    ApplyEffect,
+    OnKillSpeedBoost,
+    CritialHitChance,
+    BelowHalfHealthBoost,
+    EvadeAttack,
+    EmpowerAttack,
+    ChainLightning,
+    LifeSteal
+}
