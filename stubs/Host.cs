@@ -91,6 +91,7 @@ namespace UnityEngine
             InputAction.enabledActions.Clear();
             PlayerPrefs.values.Clear();
             Time.time = 0f;
+            Time.deltaTime = 0f;
             Input.mousePosition = Vector3.zero;
             sceneIndex = 0;
             nextScene = null;

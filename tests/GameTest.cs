@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -6,6 +7,9 @@ using Xunit;
 
 public abstract class GameTest
 {
+    protected const string ControllerBack = "<Gamepad>/buttonEast";
+    protected Room room;
+
     protected GameTest()
     {
         Host.Reset();
@@ -14,5 +18,28 @@ public abstract class GameTest
         RoomManager.timePlayed = 0f;
         RoomManager.currentDepth = 3;
         PlayerHealth.health = PlayerHealth.baseHealth;
+    }
+
+    protected static WeaponStatsGenerator Stats(Component weapon) => weapon.GetComponent<WeaponStatsGenerator>();
+
+    protected static float Damage(Component weapon) => weapon.GetComponent<WeaponDamage>().Damage;
+
+    protected EnemyHealth Enemy(float x, float y = 0f, float health = 1000f)
+    {
+        EnemyHealth enemy = room.SpawnEnemy(new Vector3(x, y, 0f));
+        enemy.health = health;
+        return enemy;
+    }
+
+    // Cyrus holds the rolled weapon with the given affixes and no critical chance.
+    protected WeaponAnimationManager Hold(string weapon, params Affix[] affixes)
+    {
+        room ??= new Room();
+        room.Roll();
+        WeaponAnimationManager manager = room.Hold(weapon, Room.weaponNames.First(name => name != weapon));
+        Stats(manager).affixes = affixes.ToList();
+        Stats(manager).criticalHitChance = 0f;
+        manager.GetComponent<WeaponDamage>().Initialize();
+        return manager;
     }
 }

@@ -6,8 +6,8 @@ public class HudTests : GameTest
     [Fact]
     public void KillingAnEnemyWithTheMaceCountsOnTheHud()
     {
-        var room = new Room();
-        EnemyHealth enemy = room.SpawnEnemy(new Vector3(0.5f, 0f, 0f));
+        room = new Room();
+        EnemyHealth enemy = Enemy(0.5f, 0f, 100f);
         room.Roll();
         WeaponAnimationManager mace = room.Hold("Mace", "Sai");
 
@@ -16,5 +16,14 @@ public class HudTests : GameTest
 
         Assert.False(enemy);
         Assert.Equal("Enemies Killed: 1", room.enemiesKilledText.text);
+    }
+
+    [Fact]
+    public void TimePlayedFollowsTheTimeTheRoomHasRun()
+    {
+        room = new Room();
+        Host.Step(89.6f);
+        Host.Step(0f);
+        Assert.Equal("Time Played: 1m 30s", room.timePlayedText.text);
     }
 }
