@@ -20,9 +20,9 @@ public abstract class GameTest
         PlayerHealth.health = PlayerHealth.baseHealth;
     }
 
-    protected static WeaponStatsGenerator Stats(Component weapon) => weapon.GetComponent<WeaponStatsGenerator>();
+    protected static WeaponStatsGenerator Stats(GameObject weapon) => weapon.GetComponent<WeaponStatsGenerator>();
 
-    protected static float Damage(Component weapon) => weapon.GetComponent<WeaponDamage>().Damage;
+    protected static float Damage(GameObject weapon) => weapon.GetComponent<WeaponDamage>().Damage;
 
     protected EnemyHealth Enemy(float x, float y = 0f, float health = 1000f)
     {
@@ -37,8 +37,8 @@ public abstract class GameTest
         room ??= new Room();
         room.Roll();
         WeaponAnimationManager manager = room.Hold(weapon, Room.weaponNames.First(name => name != weapon));
-        Stats(manager).affixes = affixes.ToList();
-        Stats(manager).criticalHitChance = 0f;
+        Stats(manager.gameObject).affixes = affixes.ToList();
+        Stats(manager.gameObject).criticalHitChance = 0f;
         manager.GetComponent<WeaponDamage>().Initialize();
         return manager;
     }
