@@ -106,7 +106,7 @@ public class WeaponRollTests : GameTest
     }
 
     [Fact]
-    public void PriceRisesWithAffixesThatSuitTheWeapon()
+    public void PriceRisesWithAffixesThatSuitTheWeaponAndTheReforgePriceHasAFloor()
     {
         WeaponStatsGenerator sai = Stats(room.weapons["Sai"]);
         sai.level = 1;
@@ -115,5 +115,7 @@ public class WeaponRollTests : GameTest
 
         // 24 DPS * 1.12 (level 1) * 1.10 (an affix of 20) * 1.12 (bleed suits the Sai), plus 100
         Assert.Equal(134, sai.price);
+        Assert.Equal(201, sai.qualityPrice);
+        Assert.Equal(80, sai.reforgePrice);
     }
 }
