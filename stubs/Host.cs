@@ -149,26 +149,18 @@ namespace UnityEngine
             if (target) doomed.Add((target, Time.time + delay));
         }
 
+        // The scripts destroy only game objects, with their children.
         private static void Remove(Object target)
         {
-            if (!target) return;
-            if (target is GameObject go)
+            if (!(target is GameObject go) || !go) return;
+            if (go.activeInHierarchy) Sleep(go);
+            go.transform.SetParent(null);
+            foreach (Transform t in go.transform.Subtree())
             {
-                if (go.activeInHierarchy) Sleep(go);
-                go.transform.SetParent(null);
-                foreach (Transform t in go.transform.Subtree())
-                {
-                    t.gameObject.destroyed = true;
-                    t.gameObject.components.ForEach(c => c.destroyed = true);
-                    objects.Remove(t.gameObject);
-                }
-                return;
+                t.gameObject.destroyed = true;
+                t.gameObject.components.ForEach(c => c.destroyed = true);
+                objects.Remove(t.gameObject);
             }
-            Component component = (Component)target;
-            if (component is MonoBehaviour behaviour && behaviour.awake && behaviour.enabled && component.gameObject.activeInHierarchy)
-                Send(behaviour, "OnDisable");
-            component.destroyed = true;
-            component.gameObject.components.Remove(component);
         }
 
         private static void Triggers()

@@ -15,10 +15,8 @@ namespace UnityEngine
         }
 
         public static Vector2 zero => new Vector2(0f, 0f);
-        public Vector2 normalized => ((Vector3)this).normalized;
 
         public static Vector2 operator *(Vector2 v, float f) => new Vector2(v.x * f, v.y * f);
-        public static Vector2 operator *(float f, Vector2 v) => v * f;
         public static bool operator ==(Vector2 a, Vector2 b) => a.x == b.x && a.y == b.y;
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
