@@ -31,7 +31,7 @@ public class WeaponRollTests : GameTest
         Assert.InRange(mace.quality, 1, 3);
         Assert.Equal(mace.quality + 1, mace.affixes.Count);
         Assert.Equal(ExpectedDamage(mace), mace.trueDamage, 3);
-        Assert.Equal(mace.trueDamage, mace.GetComponent<WeaponDamage>().Damage);
+        Assert.Equal(mace.trueDamage, Damage(mace.gameObject));
         Assert.Equal(5f + Sum(mace, AffixType.CritialHitChance), mace.criticalHitChance);
         Assert.Equal(Sum(mace, AffixType.EvadeAttack), mace.evadeChance);
         Assert.Equal(Mathf.CeilToInt(mace.price * 1.5f), mace.qualityPrice);
