@@ -70,6 +70,23 @@ public class WeaponRollTests : GameTest
         Assert.Equal(ExpectedDamage(mace), mace.trueDamage, 3);
     }
 
+    [Fact]
+    public void ReforgeEndsTheBoostsAndEvasionOfTheAffixesItRemoves()
+    {
+        room.Roll();
+        mace.affixes.Add(new Affix { type = AffixType.OnKillSpeedBoost });
+        mace.affixes.Add(new Affix { type = AffixType.BelowHalfHealthBoost, value = 10 });
+        mace.evadeChance = 40f;
+        WeaponDamage weaponDamage = mace.GetComponent<WeaponDamage>();
+        weaponDamage.Initialize();
+
+        mace.ReRollAffixes();
+
+        Assert.Equal(Sum(mace, AffixType.EvadeAttack), mace.evadeChance);
+        Assert.Equal(mace.affixes.Any(affix => affix.type == AffixType.OnKillSpeedBoost), weaponDamage.SpeedBoost);
+        Assert.Equal(mace.affixes.Any(affix => affix.type == AffixType.BelowHalfHealthBoost), weaponDamage.BelowHalfHealthBoost);
+    }
+
     [Theory]
     [InlineData(2, 2, 0, 1)]
     [InlineData(10, 7, 1, 3)]

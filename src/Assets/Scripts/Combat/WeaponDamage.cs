@@ -33,6 +33,8 @@ public class WeaponDamage : MonoBehaviour
     {
         Damage = weaponStatsGenerator.trueDamage;
         AttackDuration = weaponStatsGenerator.attackFrames / 60;
+        SpeedBoost = false;
+        BelowHalfHealthBoost = false;
 
         foreach (var affix in weaponStatsGenerator.affixes)
         {

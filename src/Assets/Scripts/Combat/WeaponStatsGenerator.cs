@@ -83,6 +83,7 @@ public class WeaponStatsGenerator : MonoBehaviour
         affixes.Clear();
         criticalHitChanceIncrease = 0;
         affixDamageIncrease = 0;
+        evadeChance = 0;
         criticalHitChance = criticalHitChanceBase;
 
         for (int i = 0; i < affixCount; i++) affixes.Add(ChooseAffixes());
