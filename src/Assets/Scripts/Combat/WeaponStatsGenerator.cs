@@ -444,11 +444,11 @@ public class WeaponStatsGenerator : MonoBehaviour
             { AffixType.LifeSteal, 2.5f }
         };
 
-        var uniqueAffixTypes = new HashSet<AffixType> { AffixType.DamageVsEffect, AffixType.ApplyEffect };
+        var repeatableAffixTypes = new HashSet<AffixType> { AffixType.DamageVsEffect, AffixType.ApplyEffect };
 
         foreach (var affix in affixes)
         {
-            if (!uniqueAffixTypes.Contains(affix.type)) affixWeights[affix.type] = 0f;
+            if (!repeatableAffixTypes.Contains(affix.type)) affixWeights[affix.type] = 0f;
             else if (affixWeights.ContainsKey(affix.type)) affixWeights[affix.type] *= 0.75f;
         }
 
