@@ -72,7 +72,7 @@ public class WeaponStatsGenerator : MonoBehaviour
 
         affixCount = ChooseAffixCount();
 
-        for (int i = affixes.Count; i < affixCount; i++) affixes.Add(ChooseAffixes());
+        for (int i = affixes.Count; i < affixCount; i++) affixes.Add(ChooseAffix());
 
         criticalHitChance += criticalHitChanceIncrease;
         InitializeDamage();
@@ -86,7 +86,7 @@ public class WeaponStatsGenerator : MonoBehaviour
         evadeChance = 0;
         criticalHitChance = criticalHitChanceBase;
 
-        for (int i = 0; i < affixCount; i++) affixes.Add(ChooseAffixes());
+        for (int i = 0; i < affixCount; i++) affixes.Add(ChooseAffix());
         criticalHitChance += criticalHitChanceIncrease;
 
         reforgeCount++;
@@ -428,7 +428,7 @@ public class WeaponStatsGenerator : MonoBehaviour
         return affix;
     }
 
-    private Affix ChooseAffixes()
+    private Affix ChooseAffix()
     {
         var affixWeights = new Dictionary<AffixType, float>
         {
