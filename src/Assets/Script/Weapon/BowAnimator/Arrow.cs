@@ -10,8 +10,8 @@ public class Arrow : MonoBehaviour
 
     public void Initialize(BowAnimator bowAnimator)
     {
-        Vector2 temp = bowAnimator.direction.normalized;
-        direction = new Vector3(temp.x, temp.y, 0);
+        Vector2 direction2D = bowAnimator.direction.normalized;
+        direction = new Vector3(direction2D.x, direction2D.y, 0);
 
         if (direction != Vector3.zero)
         {
